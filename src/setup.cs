@@ -204,6 +204,12 @@ public class setup : MonoBehaviour
         // the menu.
         if (gameState == 4) // player died
         {
+            // A beaten high score is kept for the settings screen and the next start.
+            if (score > highScore)
+            {
+                highScore = score;
+                PlayerPrefs.SetInt("high", highScore);
+            }
             Invoke("showInter",1);
             gameState = 0;
         }

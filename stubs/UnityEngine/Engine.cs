@@ -207,9 +207,12 @@ namespace UnityEngine
         /// <summary>Takes an object and its children out of the scene: destroyed, or kept as an asset.</summary>
         internal static void Remove(GameObject g)
         {
+            // Only the top object leaves its parent; its children go with it.
+            g.inScene = false;
+            if (g.transform.parentT?.gameObject.inScene == true)
+                g.transform.parentT.children.Remove(g.transform);
             foreach (var child in g.transform.children)
                 Remove(child.gameObject);
-            g.inScene = false;
             scene.Remove(g);
             destroyAt.Remove(g);
             invokes.RemoveAll(c => c.behaviour.gameObject == g);

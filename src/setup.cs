@@ -99,7 +99,7 @@ public class setup : MonoBehaviour
         {
         case 0:
         case 3:
-        case 5:
+            // Platform 5 has no interstitial: Start makes ads for 0 and 3 only.
 
 
             // Nothing happens if no ad has loaded yet.

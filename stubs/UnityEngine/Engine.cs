@@ -33,14 +33,12 @@ namespace UnityEngine
         }
 
         /// <summary>Empties the scene and puts time, input, sound and preferences back to a new start.</summary>
-        public static void Reset(bool clearPrefs = true)
+        public static void Reset()
         {
             foreach (var g in scene)
                 g.inScene = false;
             scene.Clear(); destroyAt.Clear(); invokes.Clear(); routines.Clear(); touching.Clear();
-            Resources.assets.Clear();
-            if (clearPrefs)
-                PlayerPrefs.values.Clear();
+            Resources.assets.Clear(); PlayerPrefs.values.Clear();
             pressed = null; quit = false; fixedLeft = 0;
             Time.time = Time.deltaTime = 0; Time.timeScale = 1; AudioListener.volume = 1;
             Input.held.Clear(); Input.heldBefore.Clear(); Input.touches = new Touch[0];

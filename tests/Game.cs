@@ -23,6 +23,7 @@ static class Game
         foreach (var (field, value) in firstValues)
             field.SetValue(null, value is System.Array array ? array.Clone() : value);
         System.Console.SetOut(output = new StringWriter());
+        UnityEngine.Random.InitState(1);
         Program.Build(platform);
     }
 
@@ -31,6 +32,8 @@ static class Game
     {
         Launch(platform);
         Play("click:start", "4.5");
+        // No stray alien fire while a test plays.
+        setup.shootTime = int.MaxValue;
         return Find("player");
     }
 

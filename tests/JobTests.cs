@@ -31,7 +31,10 @@ public class JobTests
     [Fact]
     public void StartButtonStartsARunAtLevelOne()
     {
-        var ship = Game.Run();
+        Game.Launch();
+        var ship = Game.Find("player");
+        ship.transform.position = new Vector3(3, -5, -2);
+        Game.Play("click:start", "4.5");
 
         Assert.Equal(1, setup.gameState);
         Assert.Equal(1, setup.level);

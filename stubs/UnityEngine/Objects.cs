@@ -150,10 +150,7 @@ namespace UnityEngine
     }
 
     /// <summary>The 3D collider that taps hit, a box of the object's localScale in x and y.</summary>
-    public class Collider : Component
-    {
-        public bool enabled = true;
-    }
+    public class Collider : Component { }
 
     public class Collision2D
     {
@@ -203,15 +200,14 @@ namespace UnityEngine
 
         public static Camera main => Engine.scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-        // A screen point is an x/y offset from the camera; the ray looks along +z.
-        public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position + new Vector3(pos.x, pos.y, 0), Vector3.forward);
+        // A screen point is an x/y offset from the camera.
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray { origin = transform.position + new Vector3(pos.x, pos.y, 0) };
     }
 
+    /// <summary>Every ray here looks along +z, from the camera.</summary>
     public struct Ray
     {
-        public Vector3 origin, direction;
-
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+        public Vector3 origin;
     }
 
     public struct RaycastHit
@@ -226,7 +222,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit
             {
-                transform = Engine.scene.Where(g => g.activeInHierarchy && g.GetComponent<Collider>() is Collider c && c.enabled
+                transform = Engine.scene.Where(g => g.activeInHierarchy && g.GetComponent<Collider>() != null
                     && g.transform.position.z >= ray.origin.z && Engine.Holds(g.transform, ray.origin))
                     .OrderBy(g => g.transform.position.z).FirstOrDefault()?.transform
             };

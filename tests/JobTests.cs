@@ -70,7 +70,9 @@ public class JobTests
         Game.Play("RightArrow 0.5");
         Assert.Equal(10, ship.GetComponent<Rigidbody2D>().velocity.x);
         Assert.InRange(ship.transform.position.x, 4.5f, 5.5f);
-        Game.Play("LeftArrow 0.2", "0.1");
+        Game.Play("LeftArrow RightArrow 0.1");
+        Assert.Equal(10, ship.GetComponent<Rigidbody2D>().velocity.x);
+        Game.Play("LeftArrow 0.3", "0.1");
 
         Assert.Equal(0, ship.GetComponent<Rigidbody2D>().velocity.x);
         Assert.InRange(ship.transform.position.x, 2.5f, 3.5f);

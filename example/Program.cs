@@ -49,13 +49,13 @@ public static class Program
             else
                 Input.held.Add(Enum.Parse<KeyCode>(word));
         }
-        // A click presses at the step's first frame and releases in its last.
+        // A click presses where the object is at the step's first frame and releases in its last.
+        if (click != null)
+            Input.mousePosition = ScreenPoint(click);
         int frames = Math.Max(2, (int)Math.Round(length / Frame));
         for (int i = 0; i < frames && !Engine.quit; i++)
         {
             Input.mouseHeld = click != null && i < frames - 1;
-            if (click != null)
-                Input.mousePosition = ScreenPoint(click);
             Engine.Frame(Frame);
         }
     }

@@ -45,9 +45,13 @@ static class Game
 
     public static GameObject Find(string name) => Program.Find(name);
 
+    /// <summary>A copy of an asset in the scene, at z 1.</summary>
+    public static GameObject Spawn(string asset, float x, float y, float angle = 0) =>
+        (GameObject)Object.Instantiate(Resources.Load(asset), new Vector3(x, y, 1), Quaternion.Euler(0, 0, angle));
+
     /// <summary>Brings a copy of an asset into contact with an object.</summary>
     public static GameObject Hit(string asset, GameObject target) =>
-        (GameObject)Object.Instantiate(Resources.Load(asset), target.transform.position, Quaternion.identity);
+        Spawn(asset, target.transform.position.x, target.transform.position.y);
 
     public static int Count(string name) => Engine.scene.FindAll(g => g.name == name).Count;
 }

@@ -166,9 +166,9 @@ public class JobTests
         Game.Launch();
         Engine.Frame(0.02f);
         setup.level = 9;
-        var straight = (GameObject)Object.Instantiate(Resources.Load("alienShot1"), new Vector3(0, 0, 1), Quaternion.identity);
-        var turned = (GameObject)Object.Instantiate(Resources.Load("alienShot1"), new Vector3(0, 0, 1), Quaternion.Euler(0, 0, 90));
-        var spinner = (GameObject)Object.Instantiate(Resources.Load("alienShot2"), new Vector3(0, 0, 1), Quaternion.identity);
+        var straight = Game.Spawn("alienShot1", 0, 0);
+        var turned = Game.Spawn("alienShot1", 0, 0, 90);
+        var spinner = Game.Spawn("alienShot2", 0, 0);
         for (int i = 0; i < 10; i++)
             Engine.Frame(0.1f);
 
@@ -185,7 +185,7 @@ public class JobTests
         Game.Launch();
         Engine.Frame(0.02f);
         var well = Game.Find("grav8(Clone)").transform.position;
-        var shot = (GameObject)Object.Instantiate(Resources.Load("myShot"), well + new Vector3(2, 0, 0), Quaternion.identity);
+        var shot = Game.Spawn("myShot", well.x + 2, well.y);
         Engine.Frame(0.02f);
 
         // 2 x 1000 / 2^4 = 125, over one 0.02 s step.

@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class RuleTests
 {
-    static GameObject Spawn(string asset, float x, float y, float angle = 0) =>
-        (GameObject)Object.Instantiate(Resources.Load(asset), new Vector3(x, y, 1), Quaternion.Euler(0, 0, angle));
-
     static InterstitialAd Interstitial() =>
         (InterstitialAd)typeof(setup).GetField("interstitial", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
@@ -92,10 +89,10 @@ public class RuleTests
         Game.Launch();
         Engine.Frame(0.02f);
         setup.level = 30;
-        var mine = Spawn("myShot", 0, 50);
+        var mine = Game.Spawn("myShot", 0, 50);
         mine.GetComponent<Rigidbody2D>().velocity = new Vector2(30, 0);
-        var straight = Spawn("alienShot1", 0, 0);
-        var spinner = Spawn("alienShot2", 0, 0, 90);
+        var straight = Game.Spawn("alienShot1", 0, 0);
+        var spinner = Game.Spawn("alienShot2", 0, 0, 90);
         Engine.Frame(0.02f);
         spinner.GetComponent<Rigidbody2D>().velocity = new Vector2(20, 0);
         Engine.Frame(0.02f);
@@ -145,7 +142,7 @@ public class RuleTests
         Game.Play("0.1");
 
         Assert.Equal(3, setup.lives);
-        Assert.Equal(2, Engine.scene.Count(g => g.name == "wall(Clone)" || g.name == "rubberbullet(Clone)"));
+        Assert.Equal(2, Game.Count("wall(Clone)") + Game.Count("rubberbullet(Clone)"));
     }
 
     [Fact]

@@ -94,8 +94,9 @@ public class alien : MonoBehaviour
 			if(dive){
 				diveXSpeed = -Mathf.Abs(diveXSpeed);
 				diveRot = -diveRot;
-			}
+			}else{
 				setup.rowSpeed[rowNum] = Mathf.Abs(setup.rowSpeed[rowNum]);
+			}
 
 		}
 	}

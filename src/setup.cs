@@ -99,11 +99,11 @@ public class setup : MonoBehaviour
         {
         case 0:
         case 3:
-            // Platform 5 has no interstitial: Start makes ads for 0 and 3 only.
+        case 5:
 
 
-            // Nothing happens if no ad has loaded yet.
-            if (interstitial.IsLoaded())
+            // Nothing happens if no ad has loaded yet; Start makes none on platform 5.
+            if (interstitial != null && interstitial.IsLoaded())
             {
                 Time.timeScale = 0.0f;
                 AudioListener.volume = 0.0f;
@@ -153,6 +153,8 @@ public class setup : MonoBehaviour
             interstitial.LoadAd(inter_request);
             break;
         case 3:
+            // The previous ad is done with, so its native object is released first.
+            interstitial.Destroy();
             interstitial = new InterstitialAd ("YOUR_IOS_INTERSTITIAL_AD_UNIT_ID");
             interstitial.OnAdClosed += (object sender, System.EventArgs args) => {OnInterstitialClosed();};
             interstitial.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) => {OnInterstitialFailedToLoad();};

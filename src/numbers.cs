@@ -7,11 +7,11 @@ public class numbers : MonoBehaviour
 {
     public GameObject[] nums;
     public int value;
-    private int val1;
+    private int remaining;
     private int powMult;
     private int digit;
     private float offset;
-    private GameObject myShotClone;
+    private GameObject digitClone;
 
     void Start ()
     {
@@ -26,14 +26,14 @@ public class numbers : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        val1 = value;
+        remaining = value;
         offset = 0.0f;
 
         // Zero needs its own case because the loop below emits no digit for it.
-        if (val1 == 0)
+        if (remaining == 0)
         {
-            myShotClone = (GameObject) Instantiate(nums[0],transform.position + new Vector3 (offset,0.0f,0.0f),transform.rotation);
-            myShotClone.transform.parent = transform;
+            digitClone = (GameObject) Instantiate(nums[0],transform.position + new Vector3 (offset,0.0f,0.0f),transform.rotation);
+            digitClone.transform.parent = transform;
         }
         else
         {
@@ -43,12 +43,12 @@ public class numbers : MonoBehaviour
                 powMult = (int) Mathf.Pow(10.0f,i);
                 // Once a leading digit exists, value >= powMult keeps inner zeros. For example,
                 // 105 draws 1, 0, 5.
-                if (val1 >= powMult || value >= powMult)
+                if (remaining >= powMult || value >= powMult)
                 {
-                    digit = val1 / powMult;
-                    val1 = val1 % powMult;
-                    myShotClone = (GameObject) Instantiate(nums[digit],transform.position + new Vector3 (offset,0.0f,0.0f),transform.rotation);
-                    myShotClone.transform.parent = transform;
+                    digit = remaining / powMult;
+                    remaining = remaining % powMult;
+                    digitClone = (GameObject) Instantiate(nums[digit],transform.position + new Vector3 (offset,0.0f,0.0f),transform.rotation);
+                    digitClone.transform.parent = transform;
                     // Each digit is placed 0.6 units right of the previous one.
                     offset=offset + 0.6f;
                 }	

@@ -18,10 +18,10 @@ public class grav : MonoBehaviour
         {
             // Pull strength works out to 1000 * gravStren / d^3. For example, at d = 2 the offset
             // of length 2 is scaled by 1000/16, giving 125.
-            float distance = Mathf.Pow(Vector2.Distance(gameObject.transform.position,item.transform.position),4);
-            var gravVect = 1000.0f/distance;
-            Vector2 PullVector = -(item.transform.position - gameObject.transform.position) * gravVect * gravStren;
-            item.GetComponent<Rigidbody2D>().AddForceAtPosition((PullVector),transform.position);	
+            float distanceToTheFourth = Mathf.Pow(Vector2.Distance(gameObject.transform.position,item.transform.position),4);
+            var pullScale = 1000.0f/distanceToTheFourth;
+            Vector2 pullVector = -(item.transform.position - gameObject.transform.position) * pullScale * gravStren;
+            item.GetComponent<Rigidbody2D>().AddForceAtPosition(pullVector,transform.position);	
         }
 
     }

@@ -48,8 +48,7 @@ public class myShot : MonoBehaviour
                 // Each life icon sits 0.8 further left. For example, 4 lives puts the new one at x
                 // = 7.4 - 3.2 = 4.2.
                 Instantiate(littleShip,new Vector3(7.4f-setup.lives*0.8f, -9.5f, 0.0f),Quaternion.identity);
-                GameObject Z = (GameObject) Instantiate(bonus);
-                Destroy(Z, 0.7f);
+                Destroy(Instantiate(bonus), 0.7f);
             }
                 
             Destroy(gameObject);

@@ -165,8 +165,7 @@ public class playerCon : MonoBehaviour
             {
                 // Removes one life icon, hides the ship with its collider off for the fade-in in
                 // Update, and returns it to its starting height.
-                GameObject G = GameObject.FindWithTag("littleShip");
-                Destroy(G);
+                Destroy(GameObject.FindWithTag("littleShip"));
                 gameObject.GetComponent<Collider2D>().enabled = false;
                 gameObject.GetComponent<Renderer>().material.color = new Color (1.0f,1.0f,1.0f,0.0f);
                 gameObject.transform.position = new Vector3(gameObject.transform.position.x,origY,gameObject.transform.position.z);

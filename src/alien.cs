@@ -20,11 +20,11 @@ public class alien : MonoBehaviour
 		shot2 = (GameObject)Resources.Load("alienShot2",typeof(GameObject));
 		// The first dive roll starts a second sooner per level, never before 1 s; level 12 gives
 		// -2, clamped to 1.
-		int d = 10-setup.level;
-		if(d<1){
-			d = 1;
+		int firstDiveDelay = 10-setup.level;
+		if(firstDiveDelay<1){
+			firstDiveDelay = 1;
 		}
-		InvokeRepeating("startDive", d ,0.5f);
+		InvokeRepeating("startDive", firstDiveDelay ,0.5f);
 	}
 	
 	void startDive(){

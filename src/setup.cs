@@ -253,8 +253,8 @@ public class setup : MonoBehaviour
 
         // Planets are cleared at once so they are gone during the level intro.
         GameObject[] del = GameObject.FindGameObjectsWithTag("planet");
-        foreach (GameObject son in del) 
-            Destroy(son);
+        foreach (GameObject item in del) 
+            Destroy(item);
         
         level++;
         // Only true if level was 0 before this call, since it was just incremented.
@@ -299,16 +299,16 @@ public class setup : MonoBehaviour
         // Previous level objects, gravity wells and planets are removed before the new layout
         // loads.
         GameObject[] del = GameObject.FindGameObjectsWithTag ("level");
-        foreach (GameObject son in del) 
-            Destroy (son);
+        foreach (GameObject item in del) 
+            Destroy (item);
 
         del = GameObject.FindGameObjectsWithTag ("grav");
-        foreach (GameObject son in del) 
-            Destroy (son);
+        foreach (GameObject item in del) 
+            Destroy (item);
 
         del = GameObject.FindGameObjectsWithTag ("planet");
-        foreach (GameObject son in del) 
-            Destroy (son);
+        foreach (GameObject item in del) 
+            Destroy (item);
 
         switch (level)
         {

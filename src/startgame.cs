@@ -20,8 +20,8 @@ public class startGame : MonoBehaviour
         // Level 0 makes nextLevel place the ship; with the menu formation gone, the poll starts
         // level 1.
         setup.level = 0;
-        foreach (GameObject son in GameObject.FindGameObjectsWithTag("alien"))
-            Destroy(son);
+        foreach (GameObject item in GameObject.FindGameObjectsWithTag("alien"))
+            Destroy(item);
         setup.gameState = 1;
         gameObject.SetActive(false);
     }

@@ -177,7 +177,7 @@ public class playerCon : MonoBehaviour
                 setup.gameState = 0;
                 setup.timeDied = Time.time;
 
-                startButton.gameObject.SetActive(true);
+                startButton.SetActive(true);
                 setup.gameState = 4;
 
                 gameObject.SetActive(false);

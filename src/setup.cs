@@ -238,7 +238,7 @@ public class setup : MonoBehaviour
                     pause.transform.position = new Vector3 (5.5f,6.4f,0.0f);
                     pause.transform.localScale = new Vector3 (1.15f,1.15f,1.0f);
                     Time.timeScale = 1.0f;
-                    startButton.gameObject.SetActive(true);
+                    startButton.SetActive(true);
                     gameState = 0;
                 }
             }
@@ -262,13 +262,13 @@ public class setup : MonoBehaviour
             player.transform.position = new Vector3(0,-7.32f,-2.0f);
 
 
-        player.gameObject.SetActive(true);
+        player.SetActive(true);
         levelValue.GetComponent<numbers>().value = level;
         levelValue.GetComponent<numbers>().showValue();
         // State 2 blocks pausing during the three-second intro; the interstitial is offered two
         // seconds in.
         gameState = 2;
-        levelText.gameObject.SetActive(true);
+        levelText.SetActive(true);
         yield return new WaitForSeconds(2);
         showInter();
         yield return new WaitForSeconds(1);
